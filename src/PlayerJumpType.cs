@@ -1,0 +1,9 @@
+/// <summary>
+/// The hero's pose in the air; its value is the animator's "AirPose".
+/// </summary>
+public enum PlayerJumpType
+{
+    Straight,
+    Tuck,
+    Spread
+}

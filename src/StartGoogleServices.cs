@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StartGoogleServices : MonoBehaviour
+{
+    public void Autenticate()
+    {
+        GameServices.SingIn();
+    }
+}

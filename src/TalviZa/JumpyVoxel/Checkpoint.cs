@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace TalviZa.JumpyVoxel
+{
+    public class Checkpoint : MonoBehaviour
+    {
+    }
+}
