@@ -202,6 +202,12 @@ public static class GameScenes
         GameManager gameManager = gameplayScreen.AddComponent<GameManager>();
         gameManager.hero = jumpyHero;
         gameManager.scoreText = MakeText(gameplayScreen, "ScoreText");
+        gameManager.gameOverPanel = new GameObject("GameOverPanel");
+        gameManager.gameOverPanel.SetActive(false);
+        MakeText(gameManager.gameOverPanel, "GameOverText").text = "Game over: click Hero ReviveHero, or click GameplayScreen BackToMenu";
+        gameManager.victoryScreen = new GameObject("VictoryScreen");
+        gameManager.victoryScreen.SetActive(false);
+        gameManager.victoryScreen.AddComponent<VictoryScreen>().levelText = MakeText(gameManager.victoryScreen, "VictoryLevelText");
 
         var settings = new GameObject("Settings");
         settings.SetActive(false);

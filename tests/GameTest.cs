@@ -1,3 +1,6 @@
+using Action = System.Action;
+using Console = System.Console;
+using System.IO;
 using TalviZa.JumpyVoxel;
 using UnityEngine;
 using Xunit;
@@ -25,6 +28,24 @@ public abstract class GameTest
     {
         Host.LoadScene("Loading");
         Host.Play(0.5f);
+    }
+
+    /// <summary>What the action prints.</summary>
+    protected static string Log(Action action)
+    {
+        TextWriter console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+
+        return log.ToString();
     }
 
     /// <summary>Launches and presses Play on the menu.</summary>
