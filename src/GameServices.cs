@@ -16,7 +16,8 @@ public static class GameServices
     {
         Social.localUser.Authenticate((bool success) =>
         {
-            OnSingIn?.Invoke();
+            if (success) OnSingIn?.Invoke();
+            else OnSignInFailed?.Invoke();
         });
     }
 

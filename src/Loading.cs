@@ -65,6 +65,7 @@ public class Loading : MonoBehaviour
     private void InitPlugins()
     {
         AdsManager.Init();
+        IAPManager.Init();
     }
 
     private void LoadScene()
