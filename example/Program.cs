@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -15,6 +16,7 @@ public static class Program
         Console.WriteLine("first launch: " + (PlayerPrefs.GetInt("FirstOpen") == 0));
         Host.LoadScene("Loading");
         Host.Play(0.5f);
+        Console.WriteLine("saved: " + File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json")));
         Report();
 
         string line;

@@ -1,5 +1,5 @@
 // Stand-in for the Google Play Games plug-in over the engine's local user (Social.cs): sign-out,
-// incremental achievements kept while signed in, and the achievement and leaderboard screens printed.
+// incremental achievement steps kept, and the achievement and leaderboard screens printed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,13 +20,9 @@ namespace GooglePlayGames
 
         public void IncrementAchievement(string achievementID, int stepsToIncrement, Action<bool> callback)
         {
-            if (Social.localUser.authenticated)
-            {
-                steps.TryGetValue(achievementID, out int done);
-                steps[achievementID] = done + stepsToIncrement;
-            }
-
-            callback(Social.localUser.authenticated);
+            steps.TryGetValue(achievementID, out int done);
+            steps[achievementID] = done + stepsToIncrement;
+            callback(true);
         }
 
         public void ShowAchievementsUI()

@@ -8,9 +8,8 @@ namespace Heyzap
 {
     public static class HeyzapAds
     {
-        public static bool started { get; private set; }
-
-        public static bool gdprConsent { get; private set; }
+        internal static bool started;
+        private static bool gdprConsent;
 
         public static void Start(string publisherId, int options)
         {

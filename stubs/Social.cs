@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's Social API over a local user who signs in on this machine. Sign-in
-// answers on the next frame, as the service answers later; progress and scores are kept while signed
-// in, and the Show...UI calls print what is kept. Only a test may make sign-in fail.
+// answers on the next frame, as the service answers later; progress and scores are kept, and the
+// Show...UI calls print what is kept. Only a test may make sign-in fail.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,29 +10,21 @@ namespace UnityEngine
 {
     public static class Social
     {
-        internal static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
-        internal static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
+        private static readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+        private static readonly Dictionary<string, long> scores = new Dictionary<string, long>();
 
         public static LocalUser localUser { get; } = new LocalUser();
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            if (localUser.authenticated)
-            {
-                achievements[achievementID] = progress;
-            }
-
-            callback(localUser.authenticated);
+            achievements[achievementID] = progress;
+            callback(true);
         }
 
         public static void ReportScore(long score, string board, Action<bool> callback)
         {
-            if (localUser.authenticated)
-            {
-                scores[board] = score;
-            }
-
-            callback(localUser.authenticated);
+            scores[board] = score;
+            callback(true);
         }
 
         public static void ShowAchievementsUI()

@@ -80,10 +80,6 @@ namespace UnityEngine
     public class Collision
     {
         public GameObject gameObject { get; internal set; }
-
-        public Collider collider { get; internal set; }
-
-        public Transform transform => gameObject.transform;
     }
 
     public static class Physics
@@ -158,7 +154,7 @@ namespace UnityEngine
         {
             if (receiver && other)
             {
-                receiver.gameObject.SendMessage(message, trigger ? other : new Collision { gameObject = other.gameObject, collider = other });
+                receiver.gameObject.SendMessage(message, trigger ? other : new Collision { gameObject = other.gameObject });
             }
         }
 

@@ -157,15 +157,12 @@ namespace UnityEngine.Purchasing
 
     public class UnifiedReceipt
     {
-        public string Store;
-        public string TransactionID;
         public string Payload;
     }
 
     public class UnityChannelPurchaseReceipt
     {
         public string productId;
-        public string orderQueryToken;
     }
 
     public static class UnityPurchasing
@@ -190,7 +187,6 @@ namespace UnityEngine.Purchasing
         private sealed class Store : IStoreController, IExtensionProvider
         {
             private readonly IStoreListener listener;
-            private int transactions;
 
             public Store(IStoreListener listener)
             {
@@ -208,7 +204,7 @@ namespace UnityEngine.Purchasing
                 }
 
                 string payload = "{\\\"productId\\\":\\\"" + product.definition.id + "\\\"}";
-                product.receipt = "{\"Store\":\"local\",\"TransactionID\":\"" + ++transactions + "\",\"Payload\":\"" + payload + "\"}";
+                product.receipt = "{\"Payload\":\"" + payload + "\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
             }
 

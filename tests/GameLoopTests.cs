@@ -106,6 +106,19 @@ public class GameLoopTests : GameTest
     }
 
     [Fact]
+    public void AFallBelowTheWorldIsADeathCountedOnce()
+    {
+        JumpyHero hero = StartGame();
+        GameObject.Find("DeathFloor").SetActive(false);
+        GameScenes.Hold(1.5f);
+        Host.Play(2);
+
+        Assert.Equal(1, Singleton<GameData>.Instance.deathCountToAd);
+        Assert.Equal("space_death", hero.GetComponentInChildren<Animator>().currentState);
+        Assert.True(Find<GameManager>().gameOverPanel.activeSelf);
+    }
+
+    [Fact]
     public void TheFlagPlatformWinsOnceAndTheNextLevelStartsAtOnce()
     {
         JumpyHero hero = StartGame();
