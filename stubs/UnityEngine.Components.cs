@@ -59,7 +59,7 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public Vector3[] positions = new Vector3[0];
+        private Vector3[] positions = new Vector3[0];
 
         public void SetVertexCount(int count) => System.Array.Resize(ref positions, count);
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using TalviZa.JumpyVoxel;
 using UnityEngine;
 using Xunit;
@@ -25,7 +26,7 @@ public class JumpTests : GameTest
     }
 
     [Fact]
-    public void AShortTapJumpsAtTheMinimumCharge()
+    public void AShortTapJumpsAtTheMinimumChargeWithAJumpSound()
     {
         JumpyHero hero = StartGame();
         Host.Press();
@@ -34,5 +35,6 @@ public class JumpTests : GameTest
         Host.Frame();
 
         Assert.Equal(hero.jumpForce.z * hero.minChargeIntensity, hero.GetComponent<Rigidbody>().velocity.z, 3);
+        Assert.Contains(Find<AudioManager>().GetComponents<AudioSource>()[0].lastOneShot, hero.heroSounds.Take(2));
     }
 }
