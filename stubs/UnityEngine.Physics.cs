@@ -10,7 +10,6 @@ namespace UnityEngine
     public enum ForceMode
     {
         Force,
-        Acceleration,
         Impulse,
         VelocityChange
     }
@@ -37,7 +36,6 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             float scale = mode == ForceMode.Force ? Time.deltaTime / mass
-                : mode == ForceMode.Acceleration ? Time.deltaTime
                 : mode == ForceMode.Impulse ? 1f / mass : 1f;
             velocity += force * scale;
         }

@@ -35,7 +35,6 @@ namespace UnityEngine
     {
         OSXPlayer,
         IPhonePlayer,
-        Android,
         LinuxPlayer
     }
 
