@@ -130,11 +130,10 @@ namespace TalviZa.JumpyVoxel
                 return;
             }
 
-            heroTransform = collision.gameObject.transform;
-
-
             if (collision.gameObject.CompareTag("Player"))
             {
+                heroTransform = collision.gameObject.transform;
+
                 // The flag platform freezes on first touch so the win check can settle.
                 if (hasFlag)
                 {
