@@ -59,7 +59,7 @@ lr.SetPositions(CalculateArcArray());
 
         for(int i=0; i <=resolution; i++)
         {
-            float t = (float) i / (float) resolution;
+            float t = (float) i / resolution;
             arcArray[i] = CalculateArcPoint(t, maxDistance);
         }
 

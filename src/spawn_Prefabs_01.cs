@@ -8,11 +8,10 @@ public class spawn_Prefabs_01 : MonoBehaviour {
 	{
 		
 			//spawn Clone
-			Transform clone;
-			clone = Instantiate(prefab, transform.position, Quaternion.identity) as Transform;
+			Transform clone = Instantiate(prefab, transform.position, Quaternion.identity);
 			
 			//Adjust Clone Positions
-			clone.transform.parent = transform;
+			clone.parent = transform;
         
 			
 	}

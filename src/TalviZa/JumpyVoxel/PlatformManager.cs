@@ -71,9 +71,7 @@ namespace TalviZa.JumpyVoxel
 
         public void CreateFirstPlatform()
         {
-            GameObject newPlatform;
-
-            newPlatform = Instantiate(platforms[0], transform) as GameObject;
+            GameObject newPlatform = Instantiate(platforms[0], transform);
             newPlatform.transform.localPosition = new Vector3(0f, 0f, 0f);
             
             //first platform has scored filled so player doesn't scores on this platform
@@ -94,8 +92,7 @@ namespace TalviZa.JumpyVoxel
             if (plataformsSpawned.Count + 1 > platformCount)
                 return;
 
-            GameObject newPlatform = null;
-            newPlatform = Instantiate(platforms[Random.Range(0, platforms.Length)], transform) as GameObject;
+            GameObject newPlatform = Instantiate(platforms[Random.Range(0, platforms.Length)], transform);
 
             var blockSizeZ = lastPlatform.GetComponent<BoxCollider>().size.z;
 
@@ -109,7 +106,7 @@ namespace TalviZa.JumpyVoxel
             //with this variable we control if the new platform spawned is the final one or not
             if (platformCount == plataformsSpawned.Count)
             {
-                GameObject newFlag = Instantiate(flag, newPlatform.transform) as GameObject;
+                GameObject newFlag = Instantiate(flag, newPlatform.transform);
                 newFlag.transform.localPosition = Vector3.zero;
                 newFlag.transform.Translate(Vector3.up * 3.35f);
 
@@ -130,7 +127,7 @@ namespace TalviZa.JumpyVoxel
             //some time to always generate that coin on an empty space (because sometimes Unit will create them in middle platform)
             yield return new WaitForSeconds(0.2f);
 
-            GameObject newCoin = Instantiate(coinPacks[Random.Range(0, coinPacks.Length)], platform.transform) as GameObject;
+            GameObject newCoin = Instantiate(coinPacks[Random.Range(0, coinPacks.Length)], platform.transform);
 
             newCoin.transform.localPosition = Vector3.zero;
             newCoin.transform.position = new Vector3(0, newCoin.transform.position.y, newCoin.transform.position.z);

@@ -31,7 +31,7 @@ namespace TalviZa.JumpyVoxel
 
         void LateUpdate()
         {
-            if (!target || target.transform.localPosition.y < heightToStop)
+            if (!target || target.localPosition.y < heightToStop)
                 return;
 
             float wantedRotationAngle = target.eulerAngles.y;
