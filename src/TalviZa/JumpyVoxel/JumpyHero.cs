@@ -120,10 +120,6 @@ namespace TalviZa.JumpyVoxel
                     return;
                 }
 
-                chargeIntensity = .1f;
-
-                // Charge always starts from zero on press; the 0.1 assignment just above is
-                // overwritten.
                 chargeIntensity = 0;
                 isCharging = true;
                 chargeDirection = 1;
@@ -246,7 +242,7 @@ namespace TalviZa.JumpyVoxel
                 lineArc.enabled = true;
                 // The arc speed scales with charge; the clamped velocity above is not what is
                 // passed.
-                lineArc.velocity = jumpForce.magnitude * chargeIntensity * 1;
+                lineArc.velocity = jumpForce.magnitude * chargeIntensity;
 
                 lineArc.RenderArc();
             }
@@ -302,7 +298,7 @@ namespace TalviZa.JumpyVoxel
                     myAnimator.Play("hero_idle_CabecaEnterreda");
                     Death();
 
-                    transform.rotation = Quaternion.Euler(new Vector3(0, 0, 0));
+                    transform.rotation = Quaternion.identity;
 
                     // Pins the hero into the death surface at y = -9 and makes it kinematic so
                     // physics does not move it.

@@ -72,7 +72,7 @@ namespace TalviZa.JumpyVoxel
         public void CreateFirstPlatform()
         {
             GameObject newPlatform = Instantiate(platforms[0], transform);
-            newPlatform.transform.localPosition = new Vector3(0f, 0f, 0f);
+            newPlatform.transform.localPosition = Vector3.zero;
             
             //first platform has scored filled so player doesn't scores on this platform
             newPlatform.GetComponent<Platform>().hasScored = true;
