@@ -23,11 +23,11 @@ public class MaterialChange : MonoBehaviour
         meshs = allList.ToArray();
     }
 
-    public void BlinkTexture(bool time)
+    public void BlinkTexture(bool blink)
     {
         currentBlink = 0;
 
-        if (time)
+        if (blink)
         {
             StartCoroutine(IEBlinkTexture());
         }

@@ -46,22 +46,22 @@ namespace TalviZa.JumpyVoxel
 
             //call a models from all platforms missing resources
             platforms = Resources.LoadAll<GameObject>("Platforms/" + resourceName + "/");
-            List<GameObject> d = new List<GameObject>();
-            d.AddRange(platforms);
+            List<GameObject> availablePlatforms = new List<GameObject>();
+            availablePlatforms.AddRange(platforms);
 
             //get current level
             int currentLevel = Singleton<GameData>.Instance.CurrentLevel;
 
             //verify if level is higher than needed, assing platforms to be created
-            for(int i=0;i < d.Count;i++)
+            for(int i=0;i < availablePlatforms.Count;i++)
             {
-                if (d[i].GetComponent<Platform>().levelRequired > currentLevel)
-                    d[i] = null;
+                if (availablePlatforms[i].GetComponent<Platform>().levelRequired > currentLevel)
+                    availablePlatforms[i] = null;
             }
-            d.RemoveAll(obj => obj == null);
+            availablePlatforms.RemoveAll(obj => obj == null);
 
             //assing back list changed to array
-            platforms = d.ToArray();
+            platforms = availablePlatforms.ToArray();
 
             //spawn platforms
             CreateFirstPlatform();
