@@ -144,7 +144,7 @@ public class GameLoopTests : GameTest
         GameObject falling = Object.Instantiate(Resources.LoadAll<GameObject>("Platforms/City")[1]);
         falling.transform.position = new Vector3(0, 0, 100);
         hero.transform.position = new Vector3(0, 2, 100);
-        var crate = new GameObject("Crate");
+        GameObject crate = new GameObject("Crate");
         crate.AddComponent<Rigidbody>();
         crate.AddComponent<BoxCollider>();
         crate.transform.position = new Vector3(0, 3, 103);
